@@ -51,8 +51,16 @@ namespace BELSAVEL.Emotion.Fmks.Notifications
             return notification;
         }
 
+        public static void RegisterFormatter(IFormatter formatter)
+        {
+            messageFormatters.Add(formatter);
+        }
+
         private static IFormatter FindFormatter(string name)
         {
+            foreach (IFormatter formatter in messageFormatters)
+                if (formatter.GetType().Name == name)
+                    return formatter;
             return null;
         }
     }

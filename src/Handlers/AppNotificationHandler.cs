@@ -14,7 +14,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Handlers
         #region INotificationHandler Members
         public void SendNotification(Notification notification)
         {
-            throw new Exception("The method or operation is not implemented.");
+            new AppDBNotificationHandler().SendNotification(notification);
         }
         #endregion
     }

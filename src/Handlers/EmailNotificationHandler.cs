@@ -37,9 +37,6 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Handlers
                 foreach (string cc in email.Cc)
                     msg.CC.Add(new MailAddress(cc));
 
-                if ( notification.MessageFormatter != null ) 
-                    notification.ApplyFormatter();
-
                 msg.Subject = email.Subject;
                 msg.Body = email.Message;
                 msg.BodyEncoding = Encoding.UTF8;
