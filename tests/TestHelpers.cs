@@ -129,7 +129,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Tests
 
         public string Headers
         {
-            get { return Message().Substring(0, Message().IndexOf("\r\n\r\n")); }
+            get { return Parts()[0]; }
         }
 
         /// <summary>
@@ -137,13 +137,16 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Tests
         /// </summary>
         public string Body
         {
-            get { return Encoding.UTF8.GetString(Convert.FromBase64String(Message().Substring(Message().IndexOf("\r\n\r\n")).Trim())); }
+            get { return Encoding.UTF8.GetString(Convert.FromBase64String(Parts()[1].Trim())); }
         }
 
-        private string Message()
+        /// <summary>
+        /// The received message split once at the blank line: headers, then body.
+        /// </summary>
+        private string[] Parts()
         {
             Assert.True(received.Wait(TimeSpan.FromSeconds(10)), "no message arrived");
-            return received.Result;
+            return received.Result.Split(new[] { "\r\n\r\n" }, 2, StringSplitOptions.None);
         }
 
         public void Dispose()
