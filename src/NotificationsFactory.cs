@@ -1,5 +1,6 @@
 using BELSAVEL.Emotion.Fmks.Notifications.Entities;
 using BELSAVEL.Emotion.Fmks.Notifications.Types;
+using System;
 using System.Collections.Generic;
 
 namespace BELSAVEL.Emotion.Fmks.Notifications
@@ -35,9 +36,9 @@ namespace BELSAVEL.Emotion.Fmks.Notifications
                     notification = new AppDBNotification();
                     break;
                 case NotificationType.SMS:
-                    break;
+                    throw new NotSupportedException("No SMS notification can be built.");
                 case NotificationType.Other:
-                    break;
+                    throw new NotSupportedException("No notification of type Other can be built.");
             }
 
             // The formatter lookup happens only for a non-empty business type.

@@ -24,31 +24,31 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Handlers
             {
                 email.ApplyFormatter();
 
-                MailMessage msg = new MailMessage();
+                using (MailMessage msg = new MailMessage())
+                {
+                    msg.Priority = MailPriority.High;
+                    // MailAddress throws FormatException on a malformed address, and that exception is
+                    // wrapped by the catch below.
+                    msg.From = new MailAddress(email.Sender);
 
-                msg.Priority = MailPriority.High;
-                // MailAddress throws FormatException on a malformed address, and that exception is
-                // wrapped by the catch below.
-                msg.From = new MailAddress(email.Sender);
+                    foreach (string recipient in email.Recipients)
+                        msg.To.Add(new MailAddress(recipient.ToString()));
 
-                foreach (string recipient in email.Recipients)
-                    msg.To.Add(new MailAddress(recipient.ToString()));
+                    foreach (string cc in email.Cc)
+                        msg.CC.Add(new MailAddress(cc));
 
-                foreach (string cc in email.Cc)
-                    msg.CC.Add(new MailAddress(cc));
-
-                msg.Subject = email.Subject;
-                msg.Body = email.Message;
-                msg.BodyEncoding = Encoding.UTF8;
+                    msg.Subject = email.Subject;
+                    msg.Body = email.Message;
+                    msg.BodyEncoding = Encoding.UTF8;
                 
-                // No delivery status notifications are requested from the mail server.
-                msg.DeliveryNotificationOptions = DeliveryNotificationOptions.Never;
+                    // No delivery status notifications are requested from the mail server.
+                    msg.DeliveryNotificationOptions = DeliveryNotificationOptions.Never;
 
-                // The parameterless SmtpClient takes its host, port and credentials from the
-                // application's system.net mailSettings configuration.
-                SmtpClient smtpClient = new SmtpClient();
-
-                smtpClient.Send(msg);
+                    // The parameterless SmtpClient takes its host, port and credentials from the
+                    // application's system.net mailSettings configuration.
+                    using (SmtpClient smtpClient = new SmtpClient())
+                        smtpClient.Send(msg);
+                }
 
                 // Calls EmailNotification.Dispose, which also clears Cc. The finally block runs
                 // only the base Dispose.
