@@ -153,7 +153,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Entities
                 // with the rejected text used as both the actual value and the message.
                 if (value != null) 
                    if (value.Length > 50)
-						throw new ArgumentOutOfRangeException("Invalid value for BusinessType", value, value.ToString());
+						throw new ArgumentOutOfRangeException("Invalid value for BusinessType", value, value);
                  // The flag is OR'ed in, so it stays true after any change, even if the old value
                  // is later set back.
                  _isChanged |= this._business_type != value; _business_type = value;
@@ -183,7 +183,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Entities
                 // The limit here is 500 characters, the same as the rule on Notification.Message.
                 if (value != null) 
                    if (value.Length > 500)
-						throw new ArgumentOutOfRangeException("Invalid value for Message", value, value.ToString());
+						throw new ArgumentOutOfRangeException("Invalid value for Message", value, value);
                  _isChanged |= this._message != value; _message = value;
             }
         }
@@ -211,7 +211,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Entities
                 // The limit here is 50 characters.
                 if (value != null) 
                    if (value.Length > 50)
-						throw new ArgumentOutOfRangeException("Invalid value for Sender", value, value.ToString());
+						throw new ArgumentOutOfRangeException("Invalid value for Sender", value, value);
                  _isChanged |= this._sender != value; _sender = value;
             }
         }
@@ -227,7 +227,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Entities
                 // The limit here is 50 characters.
                 if (value != null) 
                    if (value.Length > 50)
-						throw new ArgumentOutOfRangeException("Invalid value for Subject", value, value.ToString());
+						throw new ArgumentOutOfRangeException("Invalid value for Subject", value, value);
                  _isChanged |= this._subject != value; _subject = value;
             }
         }

@@ -32,7 +32,7 @@ namespace BELSAVEL.Emotion.Fmks.Notifications.Handlers
                     msg.From = new MailAddress(email.Sender);
 
                     foreach (string recipient in email.Recipients)
-                        msg.To.Add(new MailAddress(recipient.ToString()));
+                        msg.To.Add(new MailAddress(recipient));
 
                     foreach (string cc in email.Cc)
                         msg.CC.Add(new MailAddress(cc));
